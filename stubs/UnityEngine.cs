@@ -272,7 +272,13 @@ namespace UnityEngine
             for (var t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral && !f.IsInitOnly && !statics.ContainsKey(f)) statics[f] = f.GetValue(null);
-            return (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Activator.CreateInstance(type, true);
+            // As Unity's serializer does, public lists, arrays and events start empty, never null.
+            for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(c) == null && (f.FieldType.IsArray || typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(Events.UnityEvent)))
+                        f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+            return c;
         }
 
         /// <summary>Awake, once, for the behaviours of an active scene object and its active children.</summary>
