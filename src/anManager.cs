@@ -179,6 +179,7 @@ public class anManager : MonoBehaviour
         }
 
         StartCoroutine(salyut());
+        StartCoroutine(coolGreat());
 
         // The rate dialog appears only on the third win of this session while skipRate is still 0;
         // rateCount is static and keeps counting after that.
