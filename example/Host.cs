@@ -12,18 +12,18 @@ public static class Host
 {
     public const float Frame = Engine.FixedStep;
 
-    /// <summary>Builds the scene and runs its first frame; prefs live in the file, or in memory when it is null.</summary>
+    /// <summary>Builds the scene, whose first frame the next command runs; prefs live in the file, or in memory when it is null.</summary>
     public static void Start(string prefsFile)
     {
         Engine.Reset();
         PlayerPrefs.UseFile(prefsFile);
         Scene.Build();
-        Engine.Step(Frame);
     }
 
     public static void Main()
     {
         Start("game.prefs");
+        Engine.Step(Frame);
         for (string line; (line = Console.ReadLine()) != null;)
         {
             if (Console.IsInputRedirected) Console.WriteLine("> " + line);

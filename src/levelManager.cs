@@ -218,6 +218,7 @@ public class levelManager : MonoBehaviour
     }
     public void loadLevel(int levelId)
     {
+        stopCountingItems();
         currLevelInt=levelId;
         // Play count is keyed per level by appending the level index to the prefix.
         PlayerPrefs.SetInt(new PrefKeys().level_playes_count+currLevelInt,PlayerPrefs.GetInt(new PrefKeys().level_playes_count+currLevelInt)+1);
