@@ -62,6 +62,7 @@ public class JobTests : GameTest
         Run("pour 38");
         var cup = Object.FindObjectOfType<cupController>();
         Assert.Equal("50%", cup.myStatusShower.text);
+        Assert.Equal("perText", cup.myStatusShower.GetComponent<Renderer>().sortingLayerName);
         Assert.False(Level.wined);
         Run("pour 38");
         Assert.Equal("100%", cup.myStatusShower.text);
