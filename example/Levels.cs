@@ -62,6 +62,7 @@ public static class Levels
             f.GetComponent<Collider2D>().isTrigger = true;
             f.direction = new Vector3(100, 0, 0);
             f.tags.Add("coffee");
+            if (index == 8) Caller("switch", t, -2, 2).action.AddListener(f.StopFan);
         }
         if (piece == 3 || index == 8) Piece("jumper", t, -2, 0.5f, 0.6f, 0.2f).AddComponent<jumper>().tags.Add("coffee");
         if (piece == 4)

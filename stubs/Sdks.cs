@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Start, Complete }
 
     public static class GameAnalytics
     {

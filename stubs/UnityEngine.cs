@@ -23,7 +23,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
@@ -44,7 +43,6 @@ namespace UnityEngine
         internal bool asset;
         internal readonly List<Component> components = new List<Component>();
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -98,7 +96,6 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
@@ -122,7 +119,7 @@ namespace UnityEngine
             set => localPosition = parentTransform is null ? value : value - parentTransform.position;
         }
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -428,7 +425,7 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("open url: " + url);
     }
 
-    public enum KeyCode { None = 0, Space = 32 }
+    public enum KeyCode { Space = 32 }
 
     public struct Touch
     {
@@ -480,7 +477,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         static void Set(string key, object value) { values[key] = value; Save(); }
 
         public static void Save()

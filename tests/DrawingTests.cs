@@ -35,7 +35,7 @@ public class DrawingTests : GameTest
         Input.Move(new Vector2(540, 820));
         Run("wait 0.02");
         var red = Object.FindObjectsOfType<SpriteRenderer>();
-        Assert.Contains(red, r => r.tag == "line" && r.color.g < 0.5f && r.GetComponent<BoxCollider2D>() == null);
+        Assert.Contains(red, r => r.gameObject.tag == "line" && r.color.g < 0.5f && r.GetComponent<BoxCollider2D>() == null);
         Input.Release();
         drawer.Instance.OnClickUp();
         Run("wait 0.02");

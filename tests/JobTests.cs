@@ -48,7 +48,7 @@ public class JobTests : GameTest
         var line = Lines.Single();
         Assert.Same(Level.currLevelObject.transform, line.transform.parent);
         Assert.NotNull(line.GetComponent<Rigidbody2D>());
-        Assert.All(line.GetComponentsInChildren<BoxCollider2D>(), c => Assert.Equal("fixedTag", c.tag));
+        Assert.All(line.GetComponentsInChildren<BoxCollider2D>(), c => Assert.Equal("fixedTag", c.gameObject.tag));
         Assert.Equal(8, Ui.lengthSlider.value, 2);
         Assert.True(Object.FindObjectOfType<coffeeGenerator>().started);
         Assert.Null(Object.FindObjectOfType<tutorial>());
@@ -124,9 +124,23 @@ public class JobTests : GameTest
         Run("tap Back");
         Assert.True(Ui.StartUI.activeSelf && !Ui.levelsWindow.activeSelf);
         Run("tap Levels", "tap group1", "tap 1", "wait 1.2");
-        Assert.Equal(0, Level.currLevelInt);
+        Assert.Same(Resources.Load("LEVELS/0"), Level.currentLevel);
         Assert.False(Ui.levelsWindow.activeSelf || Ui.StartUI.activeSelf);
         Assert.True(drawer.Instance.canDraw);
+    }
+
+    [Fact]
+    public void TheLevelListKeepsItsScrollAndShowsTheMinima()
+    {
+        Run("wait 2", "tap Levels");
+        Assert.All(UIManager.Instance.allItems, i => Assert.True(i.min.activeSelf));
+        var table = UIManager.Instance.levelsTable;
+        table.localPosition = new Vector3(0, 300, 0);
+        UIManager.Instance.sliderSaver(table);
+        Run("tap Back");
+        table.localPosition = Vector3.zero;
+        Run("tap Levels");
+        Assert.Equal(300, table.localPosition.y);
     }
 
     [Fact]
@@ -203,10 +217,11 @@ public class JobTests : GameTest
         var drop = FreeDrop.GetComponent<Rigidbody2D>();
         Run("send fan OnTriggerEnter2D drop");
         Assert.Equal(2, drop.velocity.x, 3);
+        drop.velocity = new Vector2(0, -0.5f);
         Run("send jumper OnCollisionExit2D drop");
-        Assert.Equal(5, drop.velocity.magnitude, 3);
+        Assert.Equal(-3.5f, drop.velocity.y, 3);
         Assert.NotEmpty(Clones("fanElement"));
-        drop.tag = "line";
+        drop.gameObject.tag = "line";
         drop.velocity = new Vector2(0, -1);
         drop.gameObject.SendMessage("OnTriggerEnter2D", null);
         Object.FindObjectOfType<fan>().gameObject.SendMessage("OnTriggerEnter2D", drop.GetComponent<Collider2D>());

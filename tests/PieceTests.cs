@@ -66,6 +66,16 @@ public class PieceTests : GameTest
     }
 
     [Fact]
+    public void ASwitchStopsTheFanAndItsParticles()
+    {
+        PlayLevelNumber(9);
+        DrawLine();
+        Run("send switch OnCollisionEnter2D drop", "wait 0.6");
+        Assert.Null(Object.FindObjectOfType<fan>());
+        Assert.Empty(Clones("fanElement"));
+    }
+
+    [Fact]
     public void ABoxGetsPhysicsWithTheFirstLine()
     {
         PlayLevelNumber(7);
