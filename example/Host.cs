@@ -99,7 +99,7 @@ public static class Host
     }
 
     /// <summary>Falling drops (those with a body), waiting while the machines still pour.</summary>
-    static GameObject[] Drops(int count)
+    public static GameObject[] Drops(int count)
     {
         for (int frames = 0; frames < 1000; frames++)
         {

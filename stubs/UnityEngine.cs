@@ -177,6 +177,7 @@ namespace UnityEngine
         static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<FieldInfo, object> statics = new Dictionary<FieldInfo, object>();
+        static readonly HashSet<Type> created = new HashSet<Type>();
         internal static bool loaded;
         internal static int frame;
         internal static double now;
@@ -264,17 +265,25 @@ namespace UnityEngine
             if (m != null) Guard(() => m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }));
         }
 
+        /// <summary>The public instance fields a component's own classes declare: what Unity serializes.</summary>
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) yield return f;
+        }
+
         internal static Component Create(Type type)
         {
-            for (var t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly && !statics.ContainsKey(f)) statics[f] = f.GetValue(null);
+            // The scripts' static fields are remembered as they first are, for Reset.
+            if (created.Add(type))
+                for (var t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly && !statics.ContainsKey(f)) statics[f] = f.GetValue(null);
             var c = (Component)Activator.CreateInstance(type, true);
             // As Unity's serializer does, public lists, arrays and events start empty, never null.
-            for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    if (f.GetValue(c) == null && (f.FieldType.IsArray || typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(Events.UnityEvent)))
-                        f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+            foreach (var f in SerializedFields(type))
+                if (f.GetValue(c) == null && (f.FieldType.IsArray || typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(Events.UnityEvent)))
+                    f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
             return c;
         }
 
@@ -375,10 +384,9 @@ namespace UnityEngine
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Coroutine))
-                        f.SetValue(to, Remap(f.GetValue(from), map));
+            foreach (var f in SerializedFields(from.GetType()))
+                if (!typeof(Delegate).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Coroutine))
+                    f.SetValue(to, Remap(f.GetValue(from), map));
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)

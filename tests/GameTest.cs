@@ -23,7 +23,8 @@ public abstract class GameTest
     protected static int Logged(string text) => Debug.history.Count(l => l.Contains(text));
     protected static GameObject[] Lines => GameObject.FindGameObjectsWithTag("finishedLine");
     protected static GameObject[] Clones(string name) => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name + "(Clone)").ToArray();
-    protected static GameObject FreeDrop => GameObject.FindGameObjectsWithTag("coffee").First(d => d.GetComponent<Rigidbody2D>() != null);
+    /// <summary>The drop that the next "send ... drop" or "pour 1" takes.</summary>
+    protected static GameObject FreeDrop => Host.Drops(1).First();
 
     /// <summary>Any object by name, inactive ones and assets too.</summary>
     protected static GameObject Named(string name) =>
