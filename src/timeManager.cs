@@ -19,7 +19,7 @@ public class timeManager : MonoBehaviour
         {
             int now=(int)(DateTime.Now.Ticks/TimeSpan.TicksPerHour);
             // Strictly greater: with 24 hours saved at hour 100, true only from hour 125.
-            if(PlayerPrefs.GetInt(new PrefKeys().saved_time+id)+hours<now)
+            if(PlayerPrefs.GetInt(new PrefKeys().saved_time+id)+(double)hours<now)
             {
                 PlayerPrefs.SetInt(new PrefKeys().saved_time+id,now);
                 return true;
