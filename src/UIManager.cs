@@ -39,7 +39,7 @@ public class UIManager : MonoBehaviour
         // FindObjectsOfTypeAll also reaches inactive labels.
         if (timeManager.isTimePast(24, new PrefKeys().idTimeOfNewHint))
         {
-            PlayerPrefs.SetInt(new PrefKeys().myHintsCount, PlayerPrefs.GetInt(new PrefKeys().myHintsCount) + 1);
+            PlayerPrefs.SetInt(new PrefKeys().myHintsCount, PlayerPrefs.GetInt(new PrefKeys().myHintsCount, 3) + 1);
             var datas = Resources.FindObjectsOfTypeAll(typeof(dataFromPref));
             foreach (dataFromPref d in datas)
                 d.UpdateStatus();

@@ -85,6 +85,10 @@ public class HintAndAdTests : GameTest
         Assert.Equal(3, Pref(Keys.myHintsCount));
         Assert.Equal("3", Named("HintCount").GetComponent<Text>().text);
         Assert.Equal(now, Pref(saved));
+        Host.Start(null);
+        PlayerPrefs.SetInt(saved, now - 25);
+        Run("wait 0.1");
+        Assert.Equal("4", Named("HintCount").GetComponent<Text>().text);
     }
 
     [Fact]
