@@ -50,6 +50,8 @@ public static class Host
                 case "pour": Pour(int.Parse(words[1]), words.Length > 2 ? int.Parse(words[2]) : 1); break;
                 case "spill": foreach (var d in Drops(int.Parse(words[1]))) d.transform.position = new Vector3(0, -100, 0); break;
                 case "send": Send(words[1], words[2], words[3]); break;
+                case "move": Move(words[1], Point(words[2])); break;
+                case "scroll": Scroll(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
                 case "key": Input.PressKey(KeyCode.Space); break;
                 case "show": Show(); return;
                 default: Console.WriteLine("unknown command: " + words[0]); return;
@@ -134,6 +136,25 @@ public static class Host
         to.SendMessage(message, message.StartsWith("OnTrigger") ? (object)other.GetComponent<Collider2D>() : new Collision2D(other));
     }
 
+    /// <summary>The physics' part: puts an object at world X,Y.</summary>
+    static void Move(string name, Vector2 to)
+    {
+        var o = Find(name);
+        if (o == null) Console.WriteLine("no object " + name);
+        else o.transform.position = new Vector3(to.x, to.y, o.transform.position.z);
+    }
+
+    /// <summary>Drags the open scroll view's content by DY pixels, up positive, and raises its event.</summary>
+    static void Scroll(float dy)
+    {
+        var scroll = OpenScroll();
+        if (scroll == null) { Console.WriteLine("no scroll view on the screen"); return; }
+        scroll.content.localPosition += new Vector3(0, dy, 0);
+        scroll.onValueChanged.Invoke();
+    }
+
+    static ScrollRect OpenScroll() => Object.FindObjectsOfType<ScrollRect>().FirstOrDefault(s => s.gameObject.activeInHierarchy);
+
     static GameObject Find(string name) =>
         Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name || g.name == name + "(Clone)");
 
@@ -149,6 +170,8 @@ public static class Host
         var levels = levelManager.Instance;
         Console.WriteLine("level " + (levels.currLevelInt + 1) + ", stars " + levels.currStarCount + ", line left " + ui.lengthSlider.value.ToString("0.00", CultureInfo.InvariantCulture)
             + " of " + ui.lengthSlider.maxValue + ", lines " + GameObject.FindGameObjectsWithTag("finishedLine").Length + ", hints " + PlayerPrefs.GetInt(new PrefKeys().myHintsCount, 3) + (levels.hintOpened ? " (hint open)" : ""));
+        if (OpenScroll() is ScrollRect open)
+            Console.WriteLine("level list at y " + open.content.localPosition.y.ToString("0", CultureInfo.InvariantCulture));
         var cups = Object.FindObjectsOfType<cupController>();
         for (int i = 0; i < cups.Length; i++)
             Console.WriteLine("cup " + (i + 1) + ": " + (cups[i].myStatusShower?.text is string s && s != "" ? s : "0%") + (cups[i].finished ? " full" : ""));

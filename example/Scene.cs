@@ -161,6 +161,9 @@ public static class Scene
         Animated(winStars);
 
         var table = Make("LevelsTable", levelsWindow.transform).transform;
+        var scroll = levelsWindow.AddComponent<ScrollRect>();
+        scroll.content = table;
+        scroll.onValueChanged.AddListener(() => uiManager.sliderSaver(table));
         var layout = levelsWindow.AddComponent<VerticalLayoutGroup>();
         layout.spacing = 120;
         Button("Back", levelsWindow.transform, uiManager.LevelsWindowCansel, uiManager.saveSliderLastPos);

@@ -47,6 +47,12 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
+    public class ScrollRect : MonoBehaviour
+    {
+        public Transform content;
+        public Events.UnityEvent onValueChanged = new Events.UnityEvent();
+    }
+
     public class VerticalLayoutGroup : MonoBehaviour
     {
         public float spacing;

@@ -132,15 +132,16 @@ public class JobTests : GameTest
     [Fact]
     public void TheLevelListKeepsItsScrollAndShowsTheMinima()
     {
+        var file = Path.Combine(Path.GetTempPath(), "scroll-test.prefs");
+        File.Delete(file);
+        Host.Start(file);
         Run("wait 2", "tap Levels");
         Assert.All(UIManager.Instance.allItems, i => Assert.True(i.min.activeSelf));
-        var table = UIManager.Instance.levelsTable;
-        table.localPosition = new Vector3(0, 300, 0);
-        UIManager.Instance.sliderSaver(table);
-        Run("tap Back");
-        table.localPosition = Vector3.zero;
-        Run("tap Levels");
-        Assert.Equal(300, table.localPosition.y);
+        Run("scroll 300", "tap Back");
+        Host.Start(file);
+        Run("wait 2", "tap Levels");
+        File.Delete(file);
+        Assert.Equal(300, UIManager.Instance.levelsTable.localPosition.y);
     }
 
     [Fact]

@@ -57,14 +57,11 @@ public class PouringTests : GameTest
     public void ACupsTableLeavingTheScreenRestartsOnceALineIsDrawn()
     {
         PlayLevel();
-        var table = Object.FindObjectOfType<cupController>().transform.parent;
-        table.position = new Vector3(0, -20, 0);
-        Run("wait 0.5");
+        Run("move table 0,-20", "wait 0.5");
         Assert.Equal(1, Pref(Keys.level_playes_count + 0));
-        table.position = new Vector3(1.2f, -3.5f, 0);
+        Run("move table 1.2,-3.5");
         DrawLine();
-        table.position = new Vector3(0, -20, 0);
-        Run("wait 0.3");
+        Run("move table 0,-20", "wait 0.3");
         Assert.Equal(2, Pref(Keys.level_playes_count + 0));
     }
 
