@@ -8,6 +8,15 @@ using Object = UnityEngine.Object;
 /// <summary>One test for each job of shared/JOBS.md (job 15 is in AssertionTests).</summary>
 public class JobTests : GameTest
 {
+    /// <summary>Starts afresh with the prefs in a file, so that Host.Start(file) again is a new start of the program.</summary>
+    static string StartWithPrefsFile(string name)
+    {
+        var file = Path.Combine(Path.GetTempPath(), name + ".prefs");
+        File.Delete(file);
+        Host.Start(file);
+        return file;
+    }
+
     [Fact]
     public void LaunchShowsTheMenuWithLevelsMusicAndBanner()
     {
@@ -132,9 +141,7 @@ public class JobTests : GameTest
     [Fact]
     public void TheLevelListKeepsItsScrollAndShowsTheMinima()
     {
-        var file = Path.Combine(Path.GetTempPath(), "scroll-test.prefs");
-        File.Delete(file);
-        Host.Start(file);
+        var file = StartWithPrefsFile("scroll-test");
         Run("wait 2", "tap Levels");
         Assert.All(UIManager.Instance.allItems, i => Assert.True(i.min.activeSelf));
         Run("scroll 300", "tap Back");
@@ -181,9 +188,7 @@ public class JobTests : GameTest
     [Fact]
     public void SoundSettingsAreRememberedAcrossStarts()
     {
-        var file = Path.Combine(Path.GetTempPath(), "settings-test.prefs");
-        File.Delete(file);
-        Host.Start(file);
+        var file = StartWithPrefsFile("settings-test");
         Run("wait 2", "tap MusicOn", "tap SoundOn");
         Assert.False(audioManager.Instance.background.isPlaying);
         Host.Start(file);
