@@ -68,6 +68,8 @@ public class UIManager : MonoBehaviour
     public void reShowLevels()
     {
         currAllStarsCount=0;
+        allItems.Clear();
+        allCollectors.Clear();
         var destroy=new List<GameObject>();
         for(int i=0;i<levelsTable.childCount;i++)
         destroy.Add(levelsTable.GetChild(i).gameObject);

@@ -145,8 +145,8 @@ public class anManager : MonoBehaviour
             yield return null;
 
         programist.AnimationState.SetAnimation(0, "coplect", false);
-        // The handler is added on every win and never removed, so after several wins it runs
-        // several times per event.
+        // Removed first so that after several wins the handler still runs once per event.
+        programist.AnimationState.Event -= HandleAnimationStateEvent;
         programist.AnimationState.Event += HandleAnimationStateEvent;
 
         // Released by HandleAnimationStateEvent when the "coplect" animation fires its "cool"

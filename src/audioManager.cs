@@ -108,6 +108,8 @@ public class audioManager : MonoBehaviour
             Instance.win.volume = 1;
             Instance.win.Play();
 
+            if (Instance.winCutter != null)
+                Instance.StopCoroutine(Instance.winCutter);
             Instance.winCutter = Instance.StartCoroutine(Instance.winSoundCutter());
         }
         else

@@ -20,7 +20,7 @@ public class drawer : MonoBehaviour
     [HideInInspector] public Vector3 waitOffset;
     [HideInInspector] public bool waitFinished;
     int addedOffset;
-    private bool started;
+    [HideInInspector] public bool started;
     public GameObject empty, emptyCircle;
     public float minDistanse, minLengLine, colDisFixer;
     Vector3 a, b;
@@ -107,9 +107,11 @@ public class drawer : MonoBehaviour
             return;
         }
         succesfullFirst = true;
-        // started is never set to true here, so this block runs on every accepted stroke.
+        // Only the level's first accepted stroke runs this block; levelManager clears started
+        // when it loads or restarts a level.
         if (!started)
         {
+            started = true;
             coffeeGenerator[] generators = FindObjectsOfType<coffeeGenerator>();
 
             foreach (tutorial item in FindObjectsOfType<tutorial>())
@@ -130,25 +132,27 @@ public class drawer : MonoBehaviour
             }
         }
         
-        // With a hint open, a stroke whose points all come within 0.1 units of a hint point is
-        // swapped for the parent's first child, and the hint is hidden.
+        // With a hint open, a stroke that comes within 0.1 units of every hint point is swapped
+        // for the parent's first child, and the hint is hidden. The roots are not points, and a
+        // hidden hint has none, so it matches no stroke.
         if(levelManager.hintOpened){
             Transform[] wLT = new Transform[currentLine.GetComponentsInChildren<Transform>().Count()];
-            wLT = levelManager.hints[0].GetComponentsInChildren<Transform>();
-            Transform[] lColC =  currentLine.GetComponentsInChildren<Transform>();
+            wLT = levelManager.hints[0].GetComponentsInChildren<Transform>().Skip(1).ToArray();
+            Transform[] lColC =  currentLine.GetComponentsInChildren<Transform>().Skip(1).ToArray();
  
-            bool res = false;
-            foreach (Transform colC in lColC)          
+            bool res = wLT.Length > 0;
             foreach (Transform wLC in wLT)
             {
-                
-                // This break leaves only the inner loop, so res is set by the first close pair
-                // found.
+                bool near = false;
+                // This break leaves only the inner loop, once this hint point has a close stroke
+                // point.
+                foreach (Transform colC in lColC)
                 if(Vector3.Distance(colC.position, wLC.position) < 0.1f)
                 {
-                    res = true;
+                    near = true;
                     break;
                 }
+                res &= near;
             }
 
             if(res)                

@@ -229,6 +229,7 @@ public class levelManager : MonoBehaviour
             hints=new GameObject[0];
         }
         wined=false;
+        drawer.Instance.started=false;
         // Level assets are loaded from Resources as the folder prefix plus the index, for example
         // index 4 loads "LEVELS/4".
         currentLevel=Resources.Load(new PrefKeys().levelsFolder+levelId) as level;
@@ -270,6 +271,7 @@ public class levelManager : MonoBehaviour
         Destroy(currLevelObject);
         hints=new GameObject[0];
         currLevelObject=Instantiate(currentLevel.content);
+        drawer.Instance.started=false;
         // Keeps the hint shown if it was open before the restart, so a paid hint survives
         // restarts.
         hintSetup(hintOpened);

@@ -26,6 +26,9 @@ public class JobTests : GameTest
         Assert.True(Ui.StartUI.activeSelf);
         Assert.Equal(12, UIManager.Instance.allItems.Count);
         Assert.Equal(2, UIManager.Instance.allCollectors.Count);
+        UIManager.Instance.reShowLevels();
+        Assert.Equal(12, UIManager.Instance.allItems.Count);
+        Assert.Equal(2, UIManager.Instance.allCollectors.Count);
         Assert.True(audioManager.Instance.background.isPlaying && audioManager.Instance.keyboard.isPlaying);
         Assert.Equal(1, Logged("ads: banner"));
         Assert.Equal(1, Logged("analytics: initialized"));
@@ -61,6 +64,11 @@ public class JobTests : GameTest
         Assert.Equal(8, Ui.lengthSlider.value, 2);
         Assert.True(Object.FindObjectOfType<coffeeGenerator>().started);
         Assert.Null(Object.FindObjectOfType<tutorial>());
+        int firstDrawEnds = 0;
+        drawer.Instance.firstDrawEnd += () => firstDrawEnds++;
+        Run("draw 348,800 540,800");
+        Assert.Equal(2, Lines.Length);
+        Assert.Equal(0, firstDrawEnds);
     }
 
     [Fact]
@@ -120,6 +128,8 @@ public class JobTests : GameTest
         Assert.Equal(2, Pref(Keys.level_playes_count + 0));
         Assert.False(Object.FindObjectOfType<coffeeGenerator>().started);
         Assert.Equal(10, Ui.lengthSlider.value);
+        DrawLine();
+        Assert.True(Object.FindObjectOfType<coffeeGenerator>().started);
     }
 
     [Fact]
@@ -159,6 +169,10 @@ public class JobTests : GameTest
         Run("tap Hint");
         Assert.Equal(2, Pref(Keys.myHintsCount));
         Assert.Equal("2", Named("HintCount").GetComponent<UnityEngine.UI.Text>().text);
+        Run("draw 348,710 540,710");
+        Assert.True(Level.hints.Single().activeSelf);
+        Assert.Single(Lines);
+        Level.restartLevel();
         var hint = Level.hints.Single();
         Assert.True(hint.activeSelf);
         DrawLine();
