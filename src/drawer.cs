@@ -136,18 +136,17 @@ public class drawer : MonoBehaviour
         // for the parent's first child, and the hint is hidden. The roots are not points, and a
         // hidden hint has none, so it matches no stroke.
         if(levelManager.hintOpened){
-            Transform[] wLT = new Transform[currentLine.GetComponentsInChildren<Transform>().Count()];
-            wLT = levelManager.hints[0].GetComponentsInChildren<Transform>().Skip(1).ToArray();
-            Transform[] lColC =  currentLine.GetComponentsInChildren<Transform>().Skip(1).ToArray();
+            Transform[] hintPoints = levelManager.hints[0].GetComponentsInChildren<Transform>().Skip(1).ToArray();
+            Transform[] linePoints =  currentLine.GetComponentsInChildren<Transform>().Skip(1).ToArray();
  
-            bool res = wLT.Length > 0;
-            foreach (Transform wLC in wLT)
+            bool res = hintPoints.Length > 0;
+            foreach (Transform hintPoint in hintPoints)
             {
                 bool near = false;
                 // This break leaves only the inner loop, once this hint point has a close stroke
                 // point.
-                foreach (Transform colC in lColC)
-                if(Vector3.Distance(colC.position, wLC.position) < 0.1f)
+                foreach (Transform linePoint in linePoints)
+                if(Vector3.Distance(linePoint.position, hintPoint.position) < 0.1f)
                 {
                     near = true;
                     break;
@@ -188,14 +187,14 @@ public class drawer : MonoBehaviour
 
             UiReferences.Instance.pencil.action(b);
             
-            bool wh = true;
+            bool clear = true;
             float r = 0.05f;
-            // wh stays true only if every collider the check touches is tagged "line", meaning it
+            // clear stays true only if every collider the check touches is tagged "line", meaning it
             // belongs to the stroke being drawn.
             foreach (Collider2D c in Physics2D.OverlapCircleAll(new Vector2(b.x,b.y),r))
             {
-                if (wh) {
-                    if (c.gameObject.tag != "line") wh = false;
+                if (clear) {
+                    if (c.gameObject.tag != "line") clear = false;
                 }
             }
 
@@ -219,36 +218,36 @@ public class drawer : MonoBehaviour
             
 
 
-            RaycastHit2D[] ray1 = Physics2D.LinecastAll((Vector2) a1, (Vector2) b1),
-                ray2 = Physics2D.LinecastAll((Vector2) a2, (Vector2) b2),
-                ray3 = Physics2D.LinecastAll((Vector2) a3, (Vector2) b3),
-                ray4 = Physics2D.LinecastAll((Vector2) a4, (Vector2) b4);
+            RaycastHit2D[] ray1 = Physics2D.LinecastAll(a1, b1),
+                ray2 = Physics2D.LinecastAll(a2, b2),
+                ray3 = Physics2D.LinecastAll(a3, b3),
+                ray4 = Physics2D.LinecastAll(a4, b4);
 
 
             foreach (RaycastHit2D hit in ray1)
             {
-                if (wh) {
-                    if (hit.collider.gameObject.tag != "line") wh = false;
+                if (clear) {
+                    if (hit.collider.gameObject.tag != "line") clear = false;
                 }
             }
 
             foreach (RaycastHit2D hit in ray2)
             {
-                if (wh) {
-                    if (hit.collider.gameObject.tag != "line") wh = false;
+                if (clear) {
+                    if (hit.collider.gameObject.tag != "line") clear = false;
                 }
             }
 
             foreach (RaycastHit2D hit in ray3)
             {
-                if (wh) {
-                    if (hit.collider.gameObject.tag != "line") wh = false;
+                if (clear) {
+                    if (hit.collider.gameObject.tag != "line") clear = false;
                 }
             }
             foreach (RaycastHit2D hit in ray4)
             {
-                if (wh) {
-                    if (hit.collider.gameObject.tag != "line") wh = false;
+                if (clear) {
+                    if (hit.collider.gameObject.tag != "line") clear = false;
                 }
             }
 
@@ -273,13 +272,13 @@ public class drawer : MonoBehaviour
 
                 // For example, diff (1,1) gives 45°, so the unit-wide sprite scaled by distance
                 // spans a to b.
-                float angle0 = (float) (Mathf.Atan2(diff.y, diff.x)) * Mathf.Rad2Deg;
+                float angle0 = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 
                 lastItem.transform.rotation = Quaternion.Euler(0f, 0f, angle0);
 
                 lastItemCircle.transform.position = b - new Vector3(0, 0, -10);
 
-                if (wh) {
+                if (clear) {
                     levelManager.Instance.currLeng += distance;
                     secondBad = false;
                     drawedLeng += distance;
@@ -296,7 +295,7 @@ public class drawer : MonoBehaviour
             else {
 
                 
-                if (wh) {
+                if (clear) {
                     levelManager.Instance.currLeng += distance;
                     secondBad = false;
                     drawedLeng += distance;
@@ -304,16 +303,16 @@ public class drawer : MonoBehaviour
                     float x = (a.x > b.x)? b.x + (Mathf.Abs(a.x - b.x)/2): a.x + (Mathf.Abs(b.x - a.x)/2);
                     float y = (a.y > b.y)? b.y + (Mathf.Abs(a.y - b.y)/2): a.y + (Mathf.Abs(b.y - a.y)/2);
 
-                    GameObject obb = Instantiate(empty, currentLine);
-                    obb.transform.localScale = Vector3.right * distance;
-                    obb.transform.localScale += Vector3.up * 0.1f;
+                    GameObject segment = Instantiate(empty, currentLine);
+                    segment.transform.localScale = Vector3.right * distance;
+                    segment.transform.localScale += Vector3.up * 0.1f;
 
-                    obb.transform.position = new Vector3 (x, y, obb.transform.position.z);
+                    segment.transform.position = new Vector3 (x, y, segment.transform.position.z);
                     Vector2 diff = new Vector2(b.x - a.x, b.y - a.y);
 
-                    float angle0 = (float) (Mathf.Atan2(diff.y, diff.x)) * Mathf.Rad2Deg;
+                    float angle0 = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 
-                    obb.transform.rotation = Quaternion.Euler(0f, 0f, angle0);
+                    segment.transform.rotation = Quaternion.Euler(0f, 0f, angle0);
 
                     Instantiate(emptyCircle, currentLine).transform.position = b - new Vector3(0, 0, -10);
                     a = b;
@@ -336,7 +335,7 @@ public class drawer : MonoBehaviour
                     Destroy(lastItem.GetComponent<BoxCollider2D>());
                     Vector2 diff = new Vector2(b.x - a.x, b.y - a.y);
 
-                    float angle0 = (float) (Mathf.Atan2(diff.y, diff.x)) * Mathf.Rad2Deg;
+                    float angle0 = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 
                     lastItem.transform.rotation = Quaternion.Euler(0f, 0f, angle0);
 
