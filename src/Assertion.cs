@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class Assertion
 {
-    public Assertion (GameObject hasObject, string ifNotExistMsg = "GameObject is null", int alertLevel = 3) {
+    public Assertion (GameObject hasObject, string ifNotExistMsg = "GameObject is null", int alertLevel = DialogType.Error) {
         if (hasObject == null) alert(ifNotExistMsg, alertLevel);
         // alertLevel = 1 - default debug.log alertLevel = 2 - warning , alertLevel = 3 - error
     }
 
     void alert (string msg, int alertLevel) {
-        if (alertLevel == 3) {
+        if (alertLevel == DialogType.Error) {
             Debug.LogError(msg);
             return;
         }
@@ -21,7 +21,7 @@ public class Assertion
         }
         Debug.Log(msg);
     }
-    public Assertion (bool stat, string ifStatFalse = "something wrong", int alertLevel = 3) {
+    public Assertion (bool stat, string ifStatFalse = "something wrong", int alertLevel = DialogType.Error) {
         if (!stat) alert(ifStatFalse, alertLevel);
         // alertLevel = 1 - default debug.log alertLevel = 2 - warning , alertLevel = 3 - error
     }

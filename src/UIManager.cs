@@ -63,7 +63,7 @@ public class UIManager : MonoBehaviour
     public void RateMyGame()
     {
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.Coffeetime");
-        PlayerPrefs.SetInt("skipRate",1);
+        PlayerPrefs.SetInt(UiReferences.KEY_RATE_SKIP,1);
     }
     public void reShowLevels()
     {

@@ -183,7 +183,7 @@ public class anManager : MonoBehaviour
 
         // The rate dialog appears only on the third win of this session while skipRate is still 0;
         // rateCount is static and keeps counting after that.
-        if (PlayerPrefs.GetInt("skipRate", 0) == 0)
+        if (PlayerPrefs.GetInt(UiReferences.KEY_RATE_SKIP, 0) == 0)
         {
             rateCount++;
             if (rateCount == 3)

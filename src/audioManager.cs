@@ -32,8 +32,8 @@ public class audioManager : MonoBehaviour
     {
         Instance = this;
         // A stored 0, also the default when unset, means on, so sound starts enabled on first run.
-        musicStatus = PlayerPrefs.GetInt("backgroundMusic") == 0;
-        fxStatus =    PlayerPrefs.GetInt("fxVolume") == 0;
+        musicStatus = PlayerPrefs.GetInt(new PrefKeys().music) == 0;
+        fxStatus =    PlayerPrefs.GetInt(new PrefKeys().fxVolume) == 0;
     }
 
     private void Start()

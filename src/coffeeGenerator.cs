@@ -20,7 +20,7 @@ public class coffeeGenerator : MonoBehaviour
 
     void Start()
     {
-        new Assertion(onePref, "Suvga prefab berilmabti", 3);
+        new Assertion(onePref, "Suvga prefab berilmabti", DialogType.Error);
         new Assertion(spawnTime > 0, "suvni chiqish vaqti 0 yoki minus bo'bqogan", 2);
         new Assertion(fixer == null, "suvlani sob qo'yishga obyekt berilmagan", 2);
         new Assertion(count > 0, "suvi miqdori hato berilgan", 2);
