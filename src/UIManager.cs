@@ -78,19 +78,19 @@ public class UIManager : MonoBehaviour
             Destroy(a);
         }
         lastLevelEver=PlayerPrefs.GetInt(new PrefKeys().currLevel,0);
-        int doubled=0;
-        // doubled counts 0 to 9 within a group; a new collector is created when it is 0, so levels
+        int inGroup=0;
+        // inGroup counts 0 to 9 within a group; a new collector is created when it is 0, so levels
         // 0 to 9 go to the first, 10 to 19 to the second.
         for(int i=0;i<howManyLevels;i++)
         {
-            if(doubled==0)
+            if(inGroup==0)
             {
                 allCollectors.Add(Instantiate(levelCollector_prototype,levelsTable).GetComponent<itemCollector>());
                 allCollectors[allCollectors.Count-1].verticalLayoutGroup=verticalLayoutGroup;
             }
-            else if(doubled==9)
+            else if(inGroup==9)
             {
-                doubled=-1;
+                inGroup=-1;
             }
             var a=Instantiate(levelItem_prototype,levelsTable);
             allItems.Add(a.GetComponent<levelItem>());
@@ -98,7 +98,7 @@ public class UIManager : MonoBehaviour
             a.GetComponent<levelItem>().levelNumber=i;
             a.GetComponent<levelItem>().initilize();
             a.SetActive(false);
-            doubled++;
+            inGroup++;
            
         }
         foreach(var a in allCollectors)
@@ -159,13 +159,13 @@ public class UIManager : MonoBehaviour
         if(levelManager.Instance.wined)
         return ;
         anManager.goToHome();
-        var objecs=FindObjectsOfType<coffeeGenerator>();
-        foreach(var a in objecs)
+        var generators=FindObjectsOfType<coffeeGenerator>();
+        foreach(var a in generators)
         {
             Destroy(a);
         }
-        var objecs2=GameObject.FindGameObjectsWithTag("coffee");
-        foreach(var a in objecs2)
+        var coffeeItems=GameObject.FindGameObjectsWithTag("coffee");
+        foreach(var a in coffeeItems)
         {
             Destroy(a.GetComponent<Rigidbody2D>());
         }

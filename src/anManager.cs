@@ -62,15 +62,15 @@ public class anManager : MonoBehaviour
         Instance.wining = false;
     }
 
-    IEnumerator timer_2 () {
+    IEnumerator countSeconds () {
       
-      int pp2 = 0;
+      int seconds = 0;
       while (true) {
   
      
           yield return new WaitForSeconds(1);
 
-        print("Seconds " + ++pp2);
+        print("Seconds " + ++seconds);
       }
     }
 
@@ -204,10 +204,10 @@ public class anManager : MonoBehaviour
         while (wining)
         {
             // Picks one of salyut_1 to salyut_4, as the upper bound is exclusive.
-            int randD = Random.Range(1, 5);
+            int clipNumber = Random.Range(1, 5);
 
             var currItem = Instantiate(UiReferences.Instance.salyut);
-            currItem.GetComponent<Animation>().Play("salyut_" + randD);
+            currItem.GetComponent<Animation>().Play("salyut_" + clipNumber);
             // Turns on one of the first three grandchildren under the first child path; the prefab
             // must keep that nesting.
             currItem.transform.GetChild(0).GetChild(0).GetChild(Random.Range(0, 3)).gameObject.SetActive(true);

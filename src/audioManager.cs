@@ -48,9 +48,9 @@ public class audioManager : MonoBehaviour
 
         // FindObjectsOfTypeAll also finds inactive and prefab buttons, so hidden menus still
         // click; a button created later gets no click sound.
-        var pList = Resources.FindObjectsOfTypeAll(typeof(Button)) as Button[];
-        for(int i=0; i<pList.Length;++i){
-            pList[i].onClick.AddListener(onclickbutton);
+        var buttons = Resources.FindObjectsOfTypeAll(typeof(Button)) as Button[];
+        for(int i=0; i<buttons.Length;++i){
+            buttons[i].onClick.AddListener(onclickbutton);
         }
     }
 

@@ -37,7 +37,7 @@ public class cupController : MonoBehaviour
             if (!transform.parent.GetComponent<SpriteRenderer>().isVisible)
             {
                 drawed = false;
-                StartCoroutine(wait2());
+                StartCoroutine(waitRestart());
             }
     }
 
@@ -94,7 +94,7 @@ public class cupController : MonoBehaviour
         Destroy(Instantiate(UiReferences.Instance.smile_Bad, transform), 5);
     }
 
-    IEnumerator wait2()
+    IEnumerator waitRestart()
     {
         yield return new WaitForSeconds(0.2f);
         levelManager.Instance.restartLevel();

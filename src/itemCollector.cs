@@ -68,7 +68,7 @@ public class itemCollector : MonoBehaviour
 
             slider.minValue = 0;
             slider.maxValue = (locked)? needPersent : currentPersent;
-            slider.value = (float) currentPersent;
+            slider.value = currentPersent;
             sliderText.text = currentPersent + " / " + ((locked)? needPersent : currentPersent);
         }
 

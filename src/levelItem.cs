@@ -52,12 +52,12 @@ public class levelItem : MonoBehaviour
         {
             item.text = (levelNumber+1).ToString();
         }
-    float ss = PlayerPrefs.GetFloat(new PrefKeys().level_persent + levelNumber ,0);
+    float persent = PlayerPrefs.GetFloat(new PrefKeys().level_persent + levelNumber ,0);
 
         foreach (Text item in persentsTexts)
         {
             // A saved 0% shows the same as never played.
-            item.text = (ss == 0) ? "-" : ss.ToString() + "%";
+            item.text = (persent == 0) ? "-" : persent.ToString() + "%";
         }
 
         int pc = PlayerPrefs.GetInt(new PrefKeys().level_playes_count + levelNumber, 0);

@@ -97,8 +97,8 @@ public class levelManager : MonoBehaviour
         // refresh.
         PlayerPrefs.SetInt(new PrefKeys().myHintsCount,PlayerPrefs.GetInt(new PrefKeys().myHintsCount,3)-1);
         PlayerPrefs.Save();
-        dataFromPref[] getup=FindObjectsOfType<dataFromPref>();
-        foreach(var a in getup)
+        dataFromPref[] labels=FindObjectsOfType<dataFromPref>();
+        foreach(var a in labels)
         {
             a.UpdateStatus();
         }
@@ -109,8 +109,8 @@ public class levelManager : MonoBehaviour
     /// </summary>
     public void OnOpenHint()
     {
-        dataFromPref[] getup=FindObjectsOfType<dataFromPref>();
-        foreach(var a in getup)
+        dataFromPref[] labels=FindObjectsOfType<dataFromPref>();
+        foreach(var a in labels)
         {
             a.UpdateStatus();
         }
@@ -125,15 +125,15 @@ public class levelManager : MonoBehaviour
         {
             if(hints[i]==null)
             {
-                List<GameObject> ho=new List<GameObject>();
+                List<GameObject> existing=new List<GameObject>();
                 foreach(var a in hints)
                 {
                     if(a!=null)
                     {
-                        ho.Add(a);
+                        existing.Add(a);
                     }
                 }
-                hints=ho.ToArray();
+                hints=existing.ToArray();
                 i=-1;
             }
             else
@@ -307,14 +307,14 @@ public class levelManager : MonoBehaviour
     {
         loseCount = 0;
         wined=true;
-        int needStar=PlayerPrefs.GetInt(new PrefKeys().level_stat+currLevelInt);
+        int savedStars=PlayerPrefs.GetInt(new PrefKeys().level_stat+currLevelInt);
         // Best star count and best percent are kept, never lowered.
-        PlayerPrefs.SetInt(new PrefKeys().level_stat+currLevelInt,currStarCount>needStar?currStarCount :needStar);
-        float needPercent=PlayerPrefs.GetFloat(new PrefKeys().level_persent+currLevelInt);
+        PlayerPrefs.SetInt(new PrefKeys().level_stat+currLevelInt,currStarCount>savedStars?currStarCount :savedStars);
+        float savedPercent=PlayerPrefs.GetFloat(new PrefKeys().level_persent+currLevelInt);
         // Percent of line budget left, truncated to an int: length 30 of max 120 gives 100 -
         // 30/1.2 = 75.
         float persent = (int)(100-(currLeng/(currentLevel.maxLineDis/100)));
-        PlayerPrefs.SetFloat(new PrefKeys().level_persent+currLevelInt,persent>needPercent?persent:needPercent);
+        PlayerPrefs.SetFloat(new PrefKeys().level_persent+currLevelInt,persent>savedPercent?persent:savedPercent);
         PlayerPrefs.Save();
         //next level
         UIManager.Instance.currAllStarsCount=0;
@@ -351,8 +351,8 @@ public class levelManager : MonoBehaviour
     IEnumerator waitLose()
     {
         yield return new WaitForSeconds(1);
-        var ss  = FindObjectsOfType<cupController> ();
-        foreach (var a in ss)
+        var cups  = FindObjectsOfType<cupController> ();
+        foreach (var a in cups)
         {
             a.ShowBadSmile();
         }
