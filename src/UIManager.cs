@@ -56,8 +56,7 @@ public class UIManager : MonoBehaviour
     }
     public void shareMyGame()
     {
-        var app_url = "";
-        app_url="https://play.google.com/store/apps/details?id=com.example.Coffeetime";
+        var app_url="https://play.google.com/store/apps/details?id=com.example.Coffeetime";
         NativeShare.Share("Check out this new game Coffee Time!"+app_url,null,null,"","text/plain",false,"Select sharing app");
     }
     public void RateMyGame()
